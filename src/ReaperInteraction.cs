@@ -15,7 +15,7 @@ public class ReaperInteraction : MonoBehaviour
     void Start()
     {
         // The cooldown timer is read before any swing, so it starts already finished.
-        scytheCdTimer = new Timer(scytheCooldown, true);
+        scytheCdTimer = new Timer(scytheCooldown, false);
         playerInput = Rewired.ReInput.players.GetPlayer(GetComponent<ReaperConts>().rewiredPlayerId);
         mov = GetComponent<ReaperMovement>();
         anim = GetComponentInChildren<Animator>();
@@ -32,6 +32,7 @@ public class ReaperInteraction : MonoBehaviour
     }
 
     void SwingScythe() {
+        scytheCdTimer.Reset();
         anim.SetTrigger("attack");
 
         // One swing hits every collider in range, each handled by tag.
