@@ -31,6 +31,7 @@ public static class Scenes
         Make("ReaperSprite", 0, 0, reaper.transform).AddComponent<Animator>();
         // The art faces left, so the scythe point is on the left until the Reaper flips.
         var scythePoint = Make("ScythePoint", -0.6f, 0.2f, reaper.transform);
+        scythePoint.transform.eulerAngles = new Vector3(0, 0, 30);
         Add<ReaperMovement>(reaper, ("scythe", scythePoint.transform), ("wallJump", new Vector2(8, 15)));
         reaper.AddComponent<ReaperInteraction>();
         Add<ScytheAlighn>(Make("Scythe", 0.6f, 1.2f), ("pos", scythePoint.transform));
@@ -61,7 +62,7 @@ public static class Scenes
         for (int i = 0; i < lights.Length; i++)
         {
             var light = Make("SequenceLight" + (i + 1), i * 2, 0, sequence.transform);
-            var clona = Make("Clona", 0, 0, light.transform);
+            var clona = Make("Clona" + (i + 1), 0, 0, light.transform);
             clona.SetActive(false);
             lights[i] = Add<SequencePuzzleLight>(light, ("clona", clona));
         }
