@@ -48,6 +48,20 @@ public abstract class Play
         Frames(1);
     }
 
+    /// <summary>
+    /// The Reaper's highest point over some frames.
+    /// </summary>
+    protected static float Peak(int frames)
+    {
+        float peak = float.MinValue;
+        for (int i = 0; i < frames; i++)
+        {
+            Frames(1);
+            peak = Math.Max(peak, At("Reaper").y);
+        }
+        return peak;
+    }
+
     protected static T Find<T>(string name) where T : Component
         => UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
 
@@ -83,6 +97,20 @@ public abstract class Play
     }
 
     protected static void Plug(string rope) => Carry(rope + "End", At(rope + "Slot"));
+
+    /// <summary>
+    /// Turns the mounted bolt as the hand's contact would, which the plain physics step has not.
+    /// </summary>
+    protected static void TurnBolt(float degreesPerSecond, float seconds)
+    {
+        var body = Find<Rigidbody2D>("MountedBolt");
+        for (int i = 0; i < seconds * 60; i++)
+        {
+            body.angularVelocity = degreesPerSecond;
+            Frames(1);
+        }
+        body.angularVelocity = 0;
+    }
 
     protected static void WalkReaperTo(float x)
     {

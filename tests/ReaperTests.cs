@@ -5,17 +5,6 @@ using Xunit;
 
 public class ReaperTests : Play
 {
-    static float Peak(int frames)
-    {
-        float peak = float.MinValue;
-        for (int i = 0; i < frames; i++)
-        {
-            Frames(1);
-            peak = Math.Max(peak, At("Reaper").y);
-        }
-        return peak;
-    }
-
     [Fact]
     public void Job1_AnyKeyOnTheTitleLoadsMainScene()
     {
@@ -88,7 +77,7 @@ public class ReaperTests : Play
         // Pressed again mid-dash: no fresh burst, so the dash goes on slowing.
         float x = At("Reaper").x;
         Press(Reaper, "Dash", 29);
-        Assert.True(x - At("Reaper").x < firstHalf);
+        Assert.True(x - At("Reaper").x < firstHalf / 2);
 
         Seconds(3);
         x = At("Reaper").x;
@@ -112,6 +101,7 @@ public class ReaperTests : Play
     [Fact]
     public void Job6_ScytheFollowsItsPointWithLag()
     {
+        Assert.Equal(-1, Find<Transform>("Scythe").localScale.x);
         Press(Reaper, "MoveX", 1, -1);
         Assert.True(Vector2.Distance(At("Scythe"), At("ScythePoint")) > 0.1f);
         Assert.True(Math.Abs(Find<Transform>("Scythe").eulerAngles.z - Find<Transform>("ScythePoint").eulerAngles.z) > 5);

@@ -3,20 +3,6 @@ using Xunit;
 
 public class RepairTests : Play
 {
-    /// <summary>
-    /// Turns the mounted bolt as the hand's contact would, which the plain physics step has not.
-    /// </summary>
-    static void TurnBolt(float degreesPerSecond, float seconds)
-    {
-        var body = Find<Rigidbody2D>("MountedBolt");
-        for (int i = 0; i < seconds * 60; i++)
-        {
-            body.angularVelocity = degreesPerSecond;
-            Frames(1);
-        }
-        body.angularVelocity = 0;
-    }
-
     [Fact]
     public void Job8_HandFollowsTheMouseStopsAtWallsAndKnockbackDiesAway()
     {
