@@ -55,8 +55,6 @@ namespace UnityEngine
             }
             return next;
         }
-
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
