@@ -11,8 +11,8 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    static readonly string[] ReaperActions = { "MoveX", "MoveY", "Jump", "Dash", "Scythe" };
-    static readonly string[] HandActions = { "MouseX", "MouseY", "Interact" };
+    public static readonly string[] ReaperActions = { "MoveX", "MoveY", "Jump", "Dash", "Scythe" };
+    public static readonly string[] HandActions = { "MouseX", "MouseY", "Interact" };
 
     public static void Main()
     {

@@ -22,9 +22,9 @@ public abstract class Play
         Console.SetError(TextWriter.Null);
         Scenes.Register();
         SceneManager.LoadScene("MainScene");
-        foreach (string action in new[] { "MoveX", "MoveY", "Jump", "Dash", "Scythe" })
+        foreach (string action in Program.ReaperActions)
             Reaper.SetAction(action, 0);
-        foreach (string action in new[] { "MouseX", "MouseY", "Interact" })
+        foreach (string action in Program.HandActions)
             Hand.SetAction(action, 0);
         Frames(1);
     }
