@@ -22,9 +22,11 @@ public static class Program
         for (string line; (line = Console.ReadLine()) != null;)
         {
             var tokens = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
-            int count = tokens.Count > 0 && int.TryParse(tokens[0], out int n) ? n : 1;
-            if (tokens.Count > 0 && int.TryParse(tokens[0], out _))
+            int count = 1;
+            if (tokens.Count > 0 && int.TryParse(tokens[0], out count))
                 tokens.RemoveAt(0);
+            else
+                count = 1;
             foreach (string action in ReaperActions.Concat(HandActions))
                 Player(action).SetAction(action, 0);
             foreach (string token in tokens)
