@@ -80,8 +80,8 @@ public class BoltController : ToggleBase
         bolt.transform.rotation = attachedBolt.transform.rotation;
         bolt.gameObject.SetActive(true);
         Vector2 randomDirection = Random.insideUnitCircle;
-        // The y component is replaced so the bolt is always flung upwards.
-        randomDirection.y = Mathf.Abs(deattachForce);
+        // The y component is made positive so the bolt is always flung upwards.
+        randomDirection.y = Mathf.Abs(randomDirection.y);
         bolt.GetComponent<Rigidbody2D>().AddForce(
             deattachForce*
             randomDirection,

@@ -39,7 +39,7 @@ public class RopeController : ToggleBase
         Vector2 force = Random.insideUnitCircle;
         // The upward part of the kick is always positive, so the end always pops upward. The
         // sideways part is random, between -1 and 1.
-        force.y = Mathf.Abs(deattachForce);
+        force.y = Mathf.Abs(force.y);
         rb.AddForce(deattachForce * force, ForceMode2D.Impulse);
         PowerOff();
         attached = false;

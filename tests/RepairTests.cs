@@ -58,7 +58,9 @@ public class RepairTests : Play
         Frames(10);
         Assert.False(Find<RopeController>("RopeA").IsPowered());
         Assert.True(Find<Rigidbody2D>("RopeAEnd").simulated);
-        Assert.True(At("RopeAEnd").y > 1.8f);
+        // The kick pops the end upward, no harder than deattachForce.
+        Vector2 kick = At("RopeAEnd") - At("RopeASlot");
+        Assert.True(kick.y >= 0 && kick.magnitude < 0.7f);
     }
 
     [Fact]
@@ -79,7 +81,8 @@ public class RepairTests : Play
         Press(Reaper, "Scythe");
         Frames(5);
         Assert.False(slot.isAttached());
-        Assert.True(At("Bolt").y > 2);
+        Vector2 kick = At("Bolt") - At("BoltSlot");
+        Assert.True(kick.y >= 0 && kick.magnitude < 1);
     }
 
     [Fact]
