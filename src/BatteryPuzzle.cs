@@ -94,9 +94,8 @@ public class BatteryPuzzle : PuzzleBase
         batteryFG.sprite = batteryChargeLevel[index];
 
         Vector3 len = batteryLight.transform.parent.localScale;
-        // Integer division: 7 / 4 is 1, so the light bar length only steps in whole units and is 0
-        // once there are more than 7 sprites.
-        len.x = (index + 1) * (7 / batteryChargeLevel.Length);
+        // Each sprite level adds an equal share of the light bar, which is 7 long at full charge.
+        len.x = (index + 1) * (7f / batteryChargeLevel.Length);
         batteryLight.transform.parent.localScale = len;
     }
 

@@ -32,7 +32,7 @@ public class PowerTests : Play
         Assert.True(Find<Light2D>("BatteryLight").enabled && Find<Light2D>("BatteryLight2").enabled);
         Seconds(30);
         Assert.Equal("battery1", batterySprite.sprite.name);
-        Assert.Equal(2, Find<Transform>("LightBar").localScale.x);
+        Assert.Equal(3.5f, Find<Transform>("LightBar").localScale.x);
         Assert.False(Manager.doneBattery);
 
         Seconds(62);
