@@ -23,12 +23,12 @@ public class RopeController : ToggleBase
     {
         if (Vector2.Distance(ropeEnd.position, ropeSlot.position) < attachDistance)
         {
-            PowerOn();
             attached = true;
             // Turning off simulation stops the rope physics from pulling the plugged end back out
             // of the slot.
             ropeEnd.GetComponent<Rigidbody2D>().simulated = false;
             ropeEnd.transform.position = ropeSlot.transform.position;
+            PowerOn();
         }
     }
 

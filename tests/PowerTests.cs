@@ -51,6 +51,8 @@ public class PowerTests : Play
         Plug("RopeB");
         Assert.False(Find<RopeController>("RopeB").IsPowered());
         Assert.False(Find<SequencePuzzleLight>("SequenceLight2").IsPowered());
+        // The reset knocks the rope out of its slot, free to be plugged again.
+        Assert.False(Find<RopeController>("RopeB").attached);
 
         // The reset pushed the knob far down, and nothing here limits its travel, so it may take
         // a few hits to cross.
@@ -61,12 +63,6 @@ public class PowerTests : Play
         }
         Assert.True(Find<SequencePuzzleLight>("SequenceLight1").IsPowered());
         Assert.False(Manager.doneSequence);
-        // The reset came inside the rope's own attach, which then marked it plugged: it stays in
-        // its slot, unpowered, until the scythe knocks it out.
-        MoveHand(new Vector2(-5, 4));
-        WalkReaperTo(-8.5f);
-        Press(Reaper, "Scythe");
-        Seconds(1);
         Plug("RopeB");
         Assert.True(Find<SequencePuzzleLight>("SequenceLight2").IsPowered());
         Assert.True(Manager.doneSequence);
