@@ -163,7 +163,7 @@ public class ReaperMovement : MonoBehaviour
         // The dash is added along facing, not input, and the whole step is scaled to a per-frame
         // displacement.
         ctrl.Move(
-            (velocity + (float)ctrl.collision.xMoveDir * Vector2.right * dashVelo) 
+            (velocity + ctrl.collision.xMoveDir * Vector2.right * dashVelo) 
             * Time.deltaTime, 
             playerInput.GetNegativeButton("MoveY")
         );
