@@ -69,14 +69,12 @@ public class BatteryPuzzle : PuzzleBase
         charged = true;
         // Both handlers search the scene each call; they run only on state changes, not every
         // frame.
-        GameManager gm = FindObjectOfType<GameManager>();
-        gm.doneBattery = true;
+        FindObjectOfType<GameManager>().doneBattery = true;
     }
 
     void BatteryDischarged() {
         charged = false;
-        GameManager gm = FindObjectOfType<GameManager>();
-        gm.doneBattery = false;
+        FindObjectOfType<GameManager>().doneBattery = false;
     }
     
     public void UpdatePowerlevel()

@@ -145,9 +145,8 @@ public class Rope : MonoBehaviour
     }
 
     private void DrawRope() {
-        float lw = lineWidth;
-        lineRenderer.startWidth = lw;
-        lineRenderer.endWidth = lw;
+        lineRenderer.startWidth = lineWidth;
+        lineRenderer.endWidth = lineWidth;
 
         Vector3[] ropePositions = new Vector3[segmentLength];
         for (int i = 0; i < segmentLength; i++)
