@@ -25,18 +25,17 @@ public class PathController : MonoBehaviour
     }
 
     public void TurnOn() {
-        SetEmmision(onColour);
+        SetColour(onColour);
         light.enabled = true;
     }
 
     public void TurnOff() {
-        SetEmmision(normalColour);
+        SetColour(normalColour);
         light.enabled = false;
     }
 
-    void SetEmmision(Color colour) 
+    void SetColour(Color colour) 
     {
-        // Despite the method name, only the sprite tint changes.
         sr.color = colour;
     }
 }
