@@ -7,7 +7,7 @@ public class Rope : MonoBehaviour
 
     private float ropeSegLen = 0.25f;
 
-    private int segmentLength = 35;
+    private int segmentCount = 35;
     private float lineWidth = 0.1f;
 
     public Transform StartPoint;
@@ -32,8 +32,8 @@ public class Rope : MonoBehaviour
 
         // Rounds up, so a length of 3 at 0.25 per segment gives 12 points, and 3.1 gives 13. A
         // length shorter than one segment still gives one point.
-        segmentLength = (int)System.Math.Ceiling(ropeLength / ropeSegLen);
-        for (int i = 0; i < segmentLength; i++)
+        segmentCount = (int)System.Math.Ceiling(ropeLength / ropeSegLen);
+        for (int i = 0; i < segmentCount; i++)
         {
             // All points start stacked straight down from StartPoint, spaced one segment apart.
             ropeSegments.Add(new RopeSegment(ropeStartPoint));
@@ -77,14 +77,14 @@ public class Rope : MonoBehaviour
 
         // Verlet step: velocity is taken from the last two positions. Index 0 is skipped because
         // the constraint pins it to StartPoint.
-        for (int i = 1; i < segmentLength; i++)
+        for (int i = 1; i < segmentCount; i++)
         {
-            RopeSegment firstSegment = ropeSegments[i];
-            Vector2 velocity = firstSegment.posNow - firstSegment.posOld;
-            firstSegment.posOld = firstSegment.posNow;
-            firstSegment.posNow += velocity;
-            firstSegment.posNow += forceGravity * Time.fixedDeltaTime;
-            ropeSegments[i] = firstSegment;
+            RopeSegment segment = ropeSegments[i];
+            Vector2 velocity = segment.posNow - segment.posOld;
+            segment.posOld = segment.posNow;
+            segment.posNow += velocity;
+            segment.posNow += forceGravity * Time.fixedDeltaTime;
+            ropeSegments[i] = segment;
         }
 
         //CONSTRAINTS
@@ -108,7 +108,7 @@ public class Rope : MonoBehaviour
         endSegment.posNow = EndPoint.position;
         ropeSegments[ropeSegments.Count - 1] = endSegment;
 
-        for (int i = 0; i < segmentLength - 1; i++)
+        for (int i = 0; i < segmentCount - 1; i++)
         {
             RopeSegment currSeg = ropeSegments[i];
             RopeSegment nextSeg = ropeSegments[i+1];
@@ -148,8 +148,8 @@ public class Rope : MonoBehaviour
         lineRenderer.startWidth = lineWidth;
         lineRenderer.endWidth = lineWidth;
 
-        Vector3[] ropePositions = new Vector3[segmentLength];
-        for (int i = 0; i < segmentLength; i++)
+        Vector3[] ropePositions = new Vector3[segmentCount];
+        for (int i = 0; i < segmentCount; i++)
         {
             ropePositions[i] = ropeSegments[i].posNow;
         }
