@@ -42,7 +42,7 @@ public class HoldController : MonoBehaviour
     public void TryAttach() {
         if(ropeCont!=null) {
             // Rope items attach through their rope and never try bolt slots.
-            ropeCont?.TryAttach();
+            ropeCont.TryAttach();
             return;
         }
         BoltController conn = GetClosestController();
