@@ -7,7 +7,7 @@ public class PowerTests : Play
     static GameManager Manager => Object.FindObjectOfType<GameManager>();
 
     [Fact]
-    public void Job13_PoweredToggleLightsItsPathsAndCountsOnItsPuzzle()
+    public void PoweredToggleLightsItsPathsAndCountsOnItsPuzzle()
     {
         var switchToggle = Find<SwitchController>("Switch");
         var path = Find<PathController>("SwitchPath");
@@ -25,7 +25,7 @@ public class PowerTests : Play
     }
 
     [Fact]
-    public void Job14_BatteryChargesToFullAndDrainsBackWithoutPower()
+    public void BatteryChargesToFullAndDrainsBackWithoutPower()
     {
         var batterySprite = Find<SpriteRenderer>("BatteryFG");
         Plug("RopeA");
@@ -46,7 +46,7 @@ public class PowerTests : Play
     }
 
     [Fact]
-    public void Job15_SequenceResetsOutOfOrderAndIsSolvedInOrder()
+    public void SequenceResetsOutOfOrderAndIsSolvedInOrder()
     {
         Plug("RopeB");
         Assert.False(Find<RopeController>("RopeB").IsPowered());
@@ -73,7 +73,7 @@ public class PowerTests : Play
     }
 
     [Fact]
-    public void Job16_EndTextShowsOnlyWhenBothPuzzlesAreSolved()
+    public void EndTextShowsOnlyWhenBothPuzzlesAreSolved()
     {
         Find<SwitchController>("Switch").ForceSwitch();
         Frames(30);

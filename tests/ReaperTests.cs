@@ -6,7 +6,7 @@ using Xunit;
 public class ReaperTests : Play
 {
     [Fact]
-    public void Job1_AnyKeyOnTheTitleLoadsMainScene()
+    public void AnyKeyOnTheTitleLoadsMainScene()
     {
         SceneManager.LoadScene("TitleScene");
         Frames(1);
@@ -19,7 +19,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job2_ReaperRunsJumpsFacesItsWayAndIsStoppedByFloorAndWall()
+    public void ReaperRunsJumpsFacesItsWayAndIsStoppedByFloorAndWall()
     {
         var animator = Find<Animator>("ReaperSprite");
         Reaper.SetAction("MoveX", 1);
@@ -47,7 +47,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job3_FallingAgainstAWallSlidesAndJumpPushesAway()
+    public void FallingAgainstAWallSlidesAndJumpPushesAway()
     {
         Reaper.SetAction("MoveX", 1);
         Seconds(2.5f);
@@ -65,7 +65,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job4_DashBurstsLevelAlongTheFacingAndWaitsForTheLastToDecay()
+    public void DashBurstsLevelAlongTheFacingAndWaitsForTheLastToDecay()
     {
         Press(Reaper, "MoveX", 1, -1);
         float startX = At("Reaper").x;
@@ -86,7 +86,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job5_JumpThroughIsPassedFromBelowLandedOnAndDroppedThrough()
+    public void JumpThroughIsPassedFromBelowLandedOnAndDroppedThrough()
     {
         WalkReaperTo(-4);
         Press(Reaper, "Jump", 10);
@@ -99,7 +99,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job6_ScytheFollowsItsPointWithLag()
+    public void ScytheFollowsItsPointWithLag()
     {
         Assert.Equal(-1, Find<Transform>("Scythe").localScale.x);
         Press(Reaper, "MoveX", 1, -1);
@@ -113,7 +113,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job6_QuaternionUtilTurnsAngularVelocityIntoRotationAndBack()
+    public void QuaternionUtilTurnsAngularVelocityIntoRotationAndBack()
     {
         Quaternion tilted = Quaternion.Euler(new Vector3(0, 0, 40));
         var spin = new Vector3(0, 0, MathF.PI / 2);
@@ -127,7 +127,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job7_ScytheFlipsTheSwitchOncePerCooldown()
+    public void ScytheFlipsTheSwitchOncePerCooldown()
     {
         var switchToggle = Find<SwitchController>("Switch");
         WalkReaperTo(-2);
@@ -146,7 +146,7 @@ public class ReaperTests : Play
     }
 
     [Fact]
-    public void Job7_ScytheKnocksTheHandBackAndPushesALooseBolt()
+    public void ScytheKnocksTheHandBackAndPushesALooseBolt()
     {
         Carry("Bolt", new Vector2(6, 0.5f));
         Vector2 bolt = At("Bolt"), hand = At("Hand");

@@ -4,7 +4,7 @@ using Xunit;
 public class RepairTests : Play
 {
     [Fact]
-    public void Job8_HandFollowsTheMouseStopsAtWallsAndKnockbackDiesAway()
+    public void HandFollowsTheMouseStopsAtWallsAndKnockbackDiesAway()
     {
         MoveHand(new Vector2(2, 3));
         Assert.Equal(2, At("Hand").x, 2);
@@ -22,7 +22,7 @@ public class RepairTests : Play
     }
 
     [Fact]
-    public void Job9_CarriedItemLagsBehindTheHandAndStaysWhereItIsDropped()
+    public void CarriedItemLagsBehindTheHandAndStaysWhereItIsDropped()
     {
         MoveHand(At("Bolt"));
         Hand.SetAction("Interact", 1);
@@ -40,7 +40,7 @@ public class RepairTests : Play
     }
 
     [Fact]
-    public void Job10_RopeHangsIsDrawnPlugsInAndIsKnockedLooseByTheScythe()
+    public void RopeHangsIsDrawnPlugsInAndIsKnockedLooseByTheScythe()
     {
         var line = Find<LineRenderer>("RopeA");
         Assert.Equal(12, line.positionCount);
@@ -64,7 +64,7 @@ public class RepairTests : Play
     }
 
     [Fact]
-    public void Job11_BoltMountsTurnsOnTurnsOffAndBreaksLoose()
+    public void BoltMountsTurnsOnTurnsOffAndBreaksLoose()
     {
         var slot = Find<BoltController>("BoltSlot");
         Carry("Bolt", At("BoltSlot"));
@@ -86,7 +86,7 @@ public class RepairTests : Play
     }
 
     [Fact]
-    public void Job12_SwitchTogglesWhenItsKnobCrossesTheCentre()
+    public void SwitchTogglesWhenItsKnobCrossesTheCentre()
     {
         var switchToggle = Find<SwitchController>("Switch");
         switchToggle.ForceSwitch();
